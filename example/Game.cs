@@ -57,11 +57,12 @@ public static class Game {
 		model.BirdGraphcis = bird;
 
 		model.PathContainer = new GameObject("PathContainer").transform;
-		for (int i = 0; i < 3; i++)
-			new GameObject("Segment" + i).transform.parent = model.PathContainer;
+		for (int i = 0; i < 3; i++) {
+			var anchor = new GameObject("Segment" + i).transform;
+			anchor.position = new Vector3(6 * i, 0, 0);
+			anchor.parent = model.PathContainer;
+		}
 		model.Segments = new[] { 0f, 0.25f, -0.25f }.Select(Segment).ToArray();
-		for (int i = 0; i < 3; i++)
-			GameObject.Find("PathContainer/Segment" + i).transform.localPosition = new Vector3(6 * i, 0, 0);
 
 		var floor = Box("Floor", 0, -3, 40, 1, "FixFooter");
 		floor.AddComponent<Renderer>().sharedMaterial = new Material("floor");

@@ -253,6 +253,8 @@ namespace UnityEngine {
 				b.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(b, args);
 		}
 
+		static void Enter(Collider self, Collider other) => self.gameObject.components.OfType<MonoBehaviour>().ToList().ForEach(m => Call(m, "OnTriggerEnter", other));
+
 		// Start, gravity, trigger enters, Update, OnGUI, then the destroys that are due.
 		public static void Frame() {
 			Time.deltaTime = 1 / 60f;
@@ -273,8 +275,8 @@ namespace UnityEngine {
 					if (!Overlap(a.transform, b.transform))
 						touching.Remove((a, b));
 					else if ((a.isTrigger || b.isTrigger) && (a.rigidbody || b.rigidbody) && touching.Add((a, b))) {
-						a.gameObject.components.OfType<MonoBehaviour>().ToList().ForEach(m => Call(m, "OnTriggerEnter", b));
-						b.gameObject.components.OfType<MonoBehaviour>().ToList().ForEach(m => Call(m, "OnTriggerEnter", a));
+						Enter(a, b);
+						Enter(b, a);
 					}
 				}
 			behaviours.ForEach(b => Call(b, "Update"));
