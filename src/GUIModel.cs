@@ -40,13 +40,13 @@ public class GUIModel : MonoBehaviour {
 		// after a scene unload.
 		if (!uniqueInstance){
 			uniqueInstance = FindObjectOfType(typeof(GUIModel)) as GUIModel;
-			DontDestroyOnLoad(uniqueInstance);
 			if (!uniqueInstance)
 			{
 				GameObject container = new GameObject();
 				container.name = "Player";
 				uniqueInstance = container.AddComponent(typeof(GUIModel)) as GUIModel;
 			}
+			DontDestroyOnLoad(uniqueInstance);
 		}
 		return uniqueInstance;
 	}

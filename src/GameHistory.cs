@@ -19,13 +19,13 @@ public class GameHistory : MonoBehaviour {
 	public static GameHistory getInstance(){
 		if (!uniqueInstance){
 			uniqueInstance = FindObjectOfType(typeof(GameHistory)) as GameHistory;
-			DontDestroyOnLoad(uniqueInstance);
 			if (!uniqueInstance)
 			{
                 GameObject container = new GameObject();			
                 container.name = "Player";
 				uniqueInstance = container.AddComponent(typeof(GameHistory)) as GameHistory;
 			}
+			DontDestroyOnLoad(uniqueInstance);
 		}
 		return uniqueInstance;
 	}

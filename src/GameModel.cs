@@ -30,13 +30,13 @@ public class GameModel : MonoBehaviour {
 	public static GameModel getInstance(){
 		if (!uniqueInstance){
 			uniqueInstance = FindObjectOfType(typeof(GameModel)) as GameModel;
-			DontDestroyOnLoad(uniqueInstance);
 			if (!uniqueInstance)
 			{
 				GameObject container = new GameObject();
 				container.name = "Player";
 				uniqueInstance = container.AddComponent(typeof(GameModel)) as GameModel;
 			}
+			DontDestroyOnLoad(uniqueInstance);
 		}
 		return uniqueInstance;
 	}
@@ -78,7 +78,7 @@ public class GameModel : MonoBehaviour {
 			
 			// The first touch or Space on the tap-to-play screen starts the run and the loop
 			// music.
-			if((Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began) || Input.GetKey(KeyCode.Space))
+			if(GUIModel.getInstance().CurrentScreen == ScreenList.TAPTOPLAY && ((Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began) || Input.GetKey(KeyCode.Space)))
 			{
 				GUIModel.getInstance().CurrentScreen = ScreenList.GAME_PLAY;
 				

@@ -41,6 +41,10 @@ public class JobTests {
 	[Fact]
 	public void TitleStartNeedsTheScaledClick() {
 		Assert.Equal("Button: START|Button: RATE", Drawn);
+		// A tap on the title, at GameModel's default FLYING, leaves the title to START.
+		Model.CurrentState = PlAYER_STATE.FLYING;
+		Run("space 1");
+		Assert.Equal(ScreenList.INTRODUCTION, Screen);
 		BirdAt.position = new Vector3(0, 2, 0);
 		GameHistory.getInstance().CurrentScore = 4;
 		Run("click 260 950");
