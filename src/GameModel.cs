@@ -175,7 +175,7 @@ public class GameModel : MonoBehaviour {
 				GenerateSegment(calculatedIndex.ToString(), false);
 			}
 			break;
-		}//End of switch switch
+		}//End of switch
 	}//End of method
 	
 	public void GenerateSegment(string SegmentName, bool WillRestore){		
@@ -192,12 +192,11 @@ public class GameModel : MonoBehaviour {
 		{
 			PathContainer.position = Vector3.zero;
 			
-			float tempX = 0;
 			// Shifts the container so the new segment's anchor lands where anchor 0 sits at the
 			// origin.
-			tempX = GameObject.Find ("PathContainer/Segment" + "0").transform.position.x - GameObject.Find ("PathContainer/Segment" + SegmentName).transform.position.x;
+			float offsetX = GameObject.Find ("PathContainer/Segment0").transform.position.x - GameObject.Find ("PathContainer/Segment" + SegmentName).transform.position.x;
 			
-			PathContainer.position = new Vector3(tempX , 0, 0);
+			PathContainer.position = new Vector3(offsetX, 0, 0);
 		}
 	}
 	
